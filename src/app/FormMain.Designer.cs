@@ -378,6 +378,7 @@ namespace MMLPyuta
             // 
             resources.ApplyResources(this.richTextBoxMML, "richTextBoxMML");
             this.richTextBoxMML.Name = "richTextBoxMML";
+            this.richTextBoxMML.TextChanged += new System.EventHandler(this.textBoxMML_TextChanged);
             // 
             // FormMain
             // 
