@@ -678,7 +678,7 @@ namespace MMLPyuta
                                             gTime[partNum - 1] += noteVal;
                                         }
                                         volUnchg[partNum - 1] = pointInFollow;
-                                        if (mmlData[partNum - 1].Count > 1)
+                                        if (mmlData[partNum - 1].Count > 0)
                                         {
                                             volKeep[partNum - 1] = mmlData[partNum - 1][mmlData[partNum - 1].Count - 1].volNum;
                                         }
@@ -949,7 +949,7 @@ namespace MMLPyuta
                     int chkPitch = -1;
                     int chkPsgFmt = 0;
                     long It32AdrTmp = 0;
-                    if (loopFlg[i] == -1)
+                    if ((loopFlg[i] == -1) || (isSilent))
                     {
                         if (isBin == true)
                         {
