@@ -195,11 +195,13 @@ namespace MMLPyuta.Tests
             {
                 string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bin");
                 string[] types = null;
+                // Monoの保存ダイアログ: ファイルの種類と、ファイル名のコンボボックス
+                Func<Form, ComboBox[]> combos = d => d.Controls.OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ToArray();
+                Func<Form, string[]> typesOf = d => combos(d).First(c => c.Items.Count > 0).Items.Cast<object>().Select(o => o.ToString()).ToArray();
                 var dialog = Ui.OnDialog(d =>
                 {
-                    var combos = d.Controls.OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ToArray();
-                    types = combos.First(c => c.Items.Count > 0).Items.Cast<object>().Select(o => o.ToString()).ToArray();
-                    combos.First(c => c.Items.Count == 0).Text = path;
+                    types = typesOf(d);
+                    combos(d).First(c => c.Items.Count == 0).Text = path;
                     d.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
                 });
                 form.Get<RichTextBox>("richTextBoxMML").Text = "c";
@@ -220,7 +222,7 @@ namespace MMLPyuta.Tests
                 Assert.Equal("", form.FileName);
                 dialog = Ui.OnDialog(d =>
                 {
-                    types = d.Controls.OfType<ComboBox>().First(c => c.Items.Count > 0 && c.GetType() == typeof(ComboBox)).Items.Cast<object>().Select(o => o.ToString()).ToArray();
+                    types = typesOf(d);
                     d.Close();
                 });
                 form.Get<Button>("buttonUpdate").PerformClick();

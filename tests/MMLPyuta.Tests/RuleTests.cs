@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace MMLPyuta.Tests
@@ -107,7 +108,7 @@ namespace MMLPyuta.Tests
             using (var form = Ui.Open())
             {
                 form.Pick("radioButtonROM4000UseTitle");
-                form.Get<System.Windows.Forms.CheckBox>("checkBoxmk2").Checked = true;
+                form.Get<CheckBox>("checkBoxmk2").Checked = true;
                 byte[] rom = form.Bin("c");
                 Assert.Equal(0x8000, rom.Length);
                 Assert.All(rom.Slice(0, 0x1344), b => Assert.Equal(0, b));
@@ -132,7 +133,7 @@ namespace MMLPyuta.Tests
                 form.DropImage(256, 192, new[] { Color.White, Color.FromArgb(0xf7, 0x50, 0x50), Color.FromArgb(0x50, 0x50, 0xe8) },
                     (x, y) => (byte)(((y % 2 == 0) ? (x % 8 < 4) : (x % 4 < 2)) ? 1 + (y / 2) % 2 : 0));
                 form.Pick("radioButtonROM4000UseTitle");
-                form.Get<System.Windows.Forms.CheckBox>("checkBoxmk2").Checked = true;
+                form.Get<CheckBox>("checkBoxmk2").Checked = true;
                 var box = Ui.OnDialog(d => d.Close());
                 byte[] rom = form.Bin("c");
                 Assert.NotNull(box());
@@ -155,12 +156,12 @@ namespace MMLPyuta.Tests
                 form.DropImage(128, 64, new[] { Color.Black, Color.FromArgb(0xf7, 0x50, 0x50), Color.White }, (x, y) => (byte)((x % 4 < 2) ? 1 : 2));
                 // 2倍に拡大、上下は黒帯
                 Assert.Equal(new byte[] { 0x00, 0x11, 0x0F, 0xF8 }, new[] { form.ChrGen[0], form.ChrCol[0], form.ChrGen[5 * 256], form.ChrCol[5 * 256] });
-                form.Get<System.Windows.Forms.CheckBox>("checkBoxSizeChangeKeepAspect").Checked = false;
+                form.Get<CheckBox>("checkBoxSizeChangeKeepAspect").Checked = false;
                 Assert.Equal(new byte[] { 0x0F, 0xF8 }, new[] { form.ChrGen[0], form.ChrCol[0] });
                 // 等倍で中央に
-                form.Get<System.Windows.Forms.CheckBox>("checkBoxSizeChange").Checked = false;
+                form.Get<CheckBox>("checkBoxSizeChange").Checked = false;
                 Assert.Equal(new byte[] { 0x00, 0x11, 0x33, 0xF8 }, new[] { form.ChrGen[0], form.ChrCol[0], form.ChrGen[(8 * 32 + 8) * 8], form.ChrCol[(8 * 32 + 8) * 8] });
-                form.Get<System.Windows.Forms.CheckBox>("checkBoxTitleCentering").Checked = false;
+                form.Get<CheckBox>("checkBoxTitleCentering").Checked = false;
                 Assert.Equal(new byte[] { 0x33, 0xF8, 0x00, 0x11 }, new[] { form.ChrGen[0], form.ChrCol[0], form.ChrGen[16 * 8], form.ChrCol[16 * 8] });
             }
         }
