@@ -1603,10 +1603,20 @@ namespace MMLPyuta
                 Image img = null;       //画像ファイルと図面用
                 if (System.IO.File.Exists(TitleFile))
                 {
-                    System.IO.FileStream fs;
-                    fs = new System.IO.FileStream(TitleFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    img = System.Drawing.Image.FromStream(fs);
-                    fs.Close();
+                    //画像はストリームを使い続けるので、ファイルをメモリに読み込み、そのストリームは閉じない
+                    System.IO.MemoryStream ms;
+                    ms = new System.IO.MemoryStream(System.IO.File.ReadAllBytes(TitleFile));
+                    try
+                    {
+                        img = System.Drawing.Image.FromStream(ms);
+                    }
+                    catch (ArgumentException ex)
+                    {
+                        //画像でないファイルは変換せず、前のタイトルを残す
+                        TitleFile = "";
+                        MessageBox.Show(ex.Message, Properties.Resources.str_err, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
                 }else if(MMLPyuta.Properties.Resources.lang_mode=="E"){
                     img = Properties.Resources.DefTitleE;
                 }else{

@@ -249,6 +249,17 @@ namespace MMLPyuta.Tests
                 Assert.Equal(Ui.Hex("81 32"), rom.Slice(150, 2));
                 Assert.Equal(Ui.Hex("00 0F" + string.Concat(Enumerable.Repeat(" FF FF 00", 24)) + " FF 16 00 FF 00 00"), rom.Slice(0xE2, 80));
                 Assert.Equal(Ui.Hex("FF 01 FF F8" + string.Concat(Enumerable.Repeat(" FF FF FF", 24)) + " FF 16 FF FF 00 00"), rom.Slice(0x132, 82));
+
+                // 画像でないファイルはエラーを示し、前の画像と変換データを残す
+                string notImage = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                File.WriteAllText(notImage, "c");
+                string caption = null;
+                var dialog = Ui.OnDialog(d => { caption = d.Text; d.Close(); });
+                form.DropFile(notImage);
+                Assert.NotNull(dialog());
+                Assert.Equal(Ui.Res("str_err"), caption);
+                Assert.Same(shown, form.Get<PictureBox>("pictureBoxTitle").Image);
+                Assert.Equal(rom, form.Bin("c"));
             }
         }
 

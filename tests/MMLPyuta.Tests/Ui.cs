@@ -123,6 +123,11 @@ namespace MMLPyuta.Tests
                 bmp.UnlockBits(data);
                 bmp.Save(path, ImageFormat.Png);
             }
+            form.DropFile(path);
+        }
+
+        public static void DropFile(this FormMain form, string path)
+        {
             var args = new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { path }), 0, 0, 0, DragDropEffects.All, DragDropEffects.All);
             typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(form.Get<PictureBox>("pictureBoxTitle"), new object[] { args });
