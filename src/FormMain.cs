@@ -479,7 +479,7 @@ namespace MMLPyuta
                                         }
                                         else
                                         {
-                                            int pitch = noteNum + hdMML1_T * (oct[partNum-1] - 2)
+                                            int pitch = noteNum + 12 * (oct[partNum-1] - 2)
                                                 + (int)numericUpDownTrans.Value;
 
                                             //オクターブオーバー設定による補正
@@ -501,11 +501,11 @@ namespace MMLPyuta
                                                 }
                                                 while (pitch < 9)
                                                 {
-                                                    pitch += hdMML1_T;
+                                                    pitch += 12;
                                                 }
                                                 while (pitch > 71)
                                                 {
-                                                    pitch -= hdMML1_T;
+                                                    pitch -= 12;
                                                 }
                                             }
 
@@ -1002,7 +1002,7 @@ namespace MMLPyuta
                                     chkVol = mmlTmp.volNum;
                                     if (chkPsgFmt == 1)
                                     {
-                                        int ptVol = hdGPAT_T + ((i * 2 + 1) << 4) + 15;
+                                        int ptVol = 0x80 + ((i * 2 + 1) << 4) + 15;
                                         int colVol = 0xf0 + ((15 - chkVol) & 15);
                                         if (isBin == true)
                                         {
@@ -1018,7 +1018,7 @@ namespace MMLPyuta
                                     else
                                     {
                                         int ptVol = 0xff;
-                                        int colVol = hdGPAT_T + ((i * 2 + 1) << 4) + ((15 - chkVol) & 15);
+                                        int colVol = 0x80 + ((i * 2 + 1) << 4) + ((15 - chkVol) & 15);
                                         if (isBin == true)
                                         {
                                             mMl.Add((byte)4);
@@ -1035,7 +1035,7 @@ namespace MMLPyuta
                                 else
                                 {
                                     chkVol = mmlTmp.volNum;
-                                    int colVol = hdGPAT_T + ((i * 2 + 1) << 4) + ((15 - chkVol) & 15);
+                                    int colVol = 0x80 + ((i * 2 + 1) << 4) + ((15 - chkVol) & 15);
                                     if (chkPsgFmt == 1)
                                     {
                                         colVol = 0xf0 + ((15 - chkVol) & 15);
@@ -1078,13 +1078,13 @@ namespace MMLPyuta
                             {
                                 if (isBin == true)
                                 {
-                                    mMl.Add((byte)(((mmlTmp.noteFrq & 15) + (hdGPAT_T + (i << 5)))));
+                                    mMl.Add((byte)(((mmlTmp.noteFrq & 15) + (0x80 + (i << 5)))));
                                     mMl.Add((byte)(mmlTmp.noteFrq >> 4));
                                 }
                                 else
                                 {
                                     outStr += string.Format(">{0:X2},>{1:X2},",
-                                    ((mmlTmp.noteFrq & 15) + (hdGPAT_T + (i << 5))),
+                                    ((mmlTmp.noteFrq & 15) + (0x80 + (i << 5))),
                                     (mmlTmp.noteFrq >> 4));
                                 }
                             }
@@ -1111,7 +1111,7 @@ namespace MMLPyuta
                         else
                         {
                             chkVol = mmlTmp.volNum;
-                            int colVol = hdGPAT_T + ((i * 2 + 1) << 4) + ((15 - chkVol) & 15);
+                            int colVol = 0x80 + ((i * 2 + 1) << 4) + ((15 - chkVol) & 15);
                             if (chkPsgFmt == 1)
                             {
                                 colVol = 0xf0 + ((15 - chkVol) & 15);
@@ -1142,7 +1142,7 @@ namespace MMLPyuta
                             out2Str += "\t" + outStr + Environment.NewLine;
                         }
                     }
-                    int ptVl = hdGPAT_T + ((i * 2 + 1) << 4) + 15;
+                    int ptVl = 0x80 + ((i * 2 + 1) << 4) + 15;
                     if (chkPsgFmt == 1)
                     {
                         ptVl = 0xff;
