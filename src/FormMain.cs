@@ -426,7 +426,7 @@ namespace MMLPyuta
                                     if (noteNum >= 0)
                                     {
                                         //音符の長さを求める
-                                        bool pointInFollow = false;
+                                        bool isTie = false;
                                         int noteLen = GetNum(lineStr, ref j);
                                         if (noteLen < 0)
                                         {
@@ -556,7 +556,7 @@ namespace MMLPyuta
                                         if ((j < lineStr.Length-1) && (lineStr.Substring(j + 1, 1) == "&"))
                                         {
                                             j++;
-                                            pointInFollow = true;
+                                            isTie = true;
                                         }
                                         //S型エンベロープ適用
                                         if ((envGrp[partNum - 1] >= 0)&&(volUnchg[partNum-1]==false))
@@ -576,8 +576,8 @@ namespace MMLPyuta
 
                                                 int stVol = mml.volNum;
                                                 int envPos = 0;
-                                                int earlyNote = 0;
-                                                int earlyNoteMag = 1;
+                                                int envLevel = 0;
+                                                int pitchStep = 1;
 
                                                 while (noteVal > 0)
                                                 {
@@ -595,29 +595,29 @@ namespace MMLPyuta
 
                                                         if (envPosStr == "+")                 //０に近づく
                                                         {
-                                                            mml.noteFrq -= earlyNoteMag;
+                                                            mml.noteFrq -= pitchStep;
                                                             if (mml.noteFrq < 1)
                                                             {
                                                                 mml.noteFrq = 1;
                                                             }
-                                                            earlyNoteMag *= 2;
+                                                            pitchStep *= 2;
                                                             envPos++;
                                                         }
                                                         else if (envPosStr == "-")         //1023に近づく
                                                         {
-                                                            mml.noteFrq += earlyNoteMag;
+                                                            mml.noteFrq += pitchStep;
                                                             if (mml.noteFrq > 1023)
                                                             {
                                                                 mml.noteFrq = 1023;
                                                             }
-                                                            earlyNoteMag *= 2;
+                                                            pitchStep *= 2;
                                                             envPos++;
                                                         }
                                                         else
                                                         {
-                                                            earlyNoteMag = 1;
-                                                            earlyNote = Convert.ToInt32(envPosStr, 16);
-                                                            mml.volNum = stVol * earlyNote / 15;
+                                                            pitchStep = 1;
+                                                            envLevel = Convert.ToInt32(envPosStr, 16);
+                                                            mml.volNum = stVol * envLevel / 15;
                                                             MMLDATA mmlCo = mml;
                                                             if ((mmlData[partNum - 1].Count > 1) &&
                                                                 (mmlData[partNum - 1][mmlData[partNum - 1].Count - 1].noteFrq == mmlCo.noteFrq) &&
@@ -648,7 +648,7 @@ namespace MMLPyuta
                                                     }
                                                     else
                                                     {
-                                                        mml.volNum = stVol * earlyNote / 15;
+                                                        mml.volNum = stVol * envLevel / 15;
                                                         while (noteVal > 127)
                                                         {
                                                             MMLDATA mmlTmp = mml;
@@ -677,7 +677,7 @@ namespace MMLPyuta
                                             mmlData[partNum - 1].Add(mml);
                                             gTime[partNum - 1] += noteVal;
                                         }
-                                        volUnchg[partNum - 1] = pointInFollow;
+                                        volUnchg[partNum - 1] = isTie;
                                         if (mmlData[partNum - 1].Count > 0)
                                         {
                                             volKeep[partNum - 1] = mmlData[partNum - 1][mmlData[partNum - 1].Count - 1].volNum;
@@ -761,12 +761,12 @@ namespace MMLPyuta
             string out1Str = "";
             string out2Str = "";
             string out3Str = "";
-            List<byte> mmlOut = new List<byte>();
-            List<byte> mMl = new List<byte>();
+            List<byte> titleData = new List<byte>();
+            List<byte> mmlBin = new List<byte>();
             
 
             int headAdr = 0;
-            int pollAdr = 0;
+            int headLoopAdr = 0;
             if ((isBin == false)&&(radioButtonBIOSDRV.Checked==true))
             {
                 if (radioButtonROM4000UseTitle.Checked)
@@ -885,18 +885,18 @@ namespace MMLPyuta
                 if ((radioButtonROM4000UseTitle.Checked)||(radioButtonROM8000UseTitle.Checked))
                 {
                     headAdr = hdMML1_T;
-                    pollAdr=hdMLP1_T;
+                    headLoopAdr=hdMLP1_T;
                     byte[] headTmp = new byte[headDataTitle.Length];
                     Array.Copy(headDataTitle , headTmp , headTmp.Length);
-                    mMl.AddRange( headTmp );
+                    mmlBin.AddRange( headTmp );
                 }
                 else
                 {
                     headAdr = hdMML1_N;
-                    pollAdr = hdMLP1_N;
+                    headLoopAdr = hdMLP1_N;
                     byte[] headTmp = new byte[headDataNoTitle.Length];
                     Array.Copy(headDataNoTitle, headTmp, headTmp.Length);
-                    mMl.AddRange(headTmp);
+                    mmlBin.AddRange(headTmp);
                 }
 
             }
@@ -908,11 +908,11 @@ namespace MMLPyuta
 
                     if ((isBin==true)&&(radioButtonROMDRV.Checked))
                     {
-                        int sizeNow = mmlOut.Count + mMl.Count;
+                        int sizeNow = titleData.Count + mmlBin.Count;
                         //２バイトあらわしにしてヘッダ部に書き込み
                         ushort txtSz=(ushort)((32768 + (sizeNow & 0xffff)));
-                        mMl[i*8+headAdr] = (byte)(txtSz>> 8);
-                        mMl[i*8+headAdr+1] = (byte)(txtSz& 0xff);
+                        mmlBin[i*8+headAdr] = (byte)(txtSz>> 8);
+                        mmlBin[i*8+headAdr+1] = (byte)(txtSz& 0xff);
                     }
                     else
                     {
@@ -948,12 +948,12 @@ namespace MMLPyuta
                     int chkVol = -9999;
                     int chkPitch = -1;
                     int chkPsgFmt = 0;
-                    long It32AdrTmp = 0;
+                    long loopAdrTmp = 0;
                     if ((loopFlg[i] == -1) || (isSilent))
                     {
                         if (isBin == true)
                         {
-                            It32AdrTmp = mmlOut.Count + mMl.Count ;
+                            loopAdrTmp = titleData.Count + mmlBin.Count ;
                         }
                         else
                         {
@@ -967,7 +967,7 @@ namespace MMLPyuta
                         {
                             if (isBin == true)
                             {
-                                It32AdrTmp = mmlOut.Count + mMl.Count;
+                                loopAdrTmp = titleData.Count + mmlBin.Count;
                             }
                             else
                             {
@@ -1006,9 +1006,9 @@ namespace MMLPyuta
                                         int colVol = 0xf0 + ((15 - chkVol) & 15);
                                         if (isBin == true)
                                         {
-                                            mMl.Add((byte)3);
-                                            mMl.Add((byte)ptVol);
-                                            mMl.Add((byte)colVol);
+                                            mmlBin.Add((byte)3);
+                                            mmlBin.Add((byte)ptVol);
+                                            mmlBin.Add((byte)colVol);
                                         }
                                         else
                                         {
@@ -1021,9 +1021,9 @@ namespace MMLPyuta
                                         int colVol = 0x80 + ((i * 2 + 1) << 4) + ((15 - chkVol) & 15);
                                         if (isBin == true)
                                         {
-                                            mMl.Add((byte)4);
-                                            mMl.Add((byte)ptVol);
-                                            mMl.Add((byte)colVol);
+                                            mmlBin.Add((byte)4);
+                                            mmlBin.Add((byte)ptVol);
+                                            mmlBin.Add((byte)colVol);
                                         }
                                         else
                                         {
@@ -1042,8 +1042,8 @@ namespace MMLPyuta
                                     }
                                     if (isBin == true)
                                     {
-                                        mMl.Add((byte)(3 - chkPsgFmt));
-                                        mMl.Add((byte)colVol);
+                                        mmlBin.Add((byte)(3 - chkPsgFmt));
+                                        mmlBin.Add((byte)colVol);
                                     }
                                     else
                                     {
@@ -1055,7 +1055,7 @@ namespace MMLPyuta
                             {
                                 if (isBin == true)
                                 {
-                                    mMl.Add((byte)(2 - chkPsgFmt));
+                                    mmlBin.Add((byte)(2 - chkPsgFmt));
                                 }
                                 else
                                 {
@@ -1067,7 +1067,7 @@ namespace MMLPyuta
                                 int freqByte = 224 + ((-mmlTmp.noteFrq) - 200);
                                 if (isBin == true)
                                 {
-                                    mMl.Add((byte)(freqByte));
+                                    mmlBin.Add((byte)(freqByte));
                                 }
                                 else
                                 {
@@ -1078,8 +1078,8 @@ namespace MMLPyuta
                             {
                                 if (isBin == true)
                                 {
-                                    mMl.Add((byte)(((mmlTmp.noteFrq & 15) + (0x80 + (i << 5)))));
-                                    mMl.Add((byte)(mmlTmp.noteFrq >> 4));
+                                    mmlBin.Add((byte)(((mmlTmp.noteFrq & 15) + (0x80 + (i << 5)))));
+                                    mmlBin.Add((byte)(mmlTmp.noteFrq >> 4));
                                 }
                                 else
                                 {
@@ -1100,7 +1100,7 @@ namespace MMLPyuta
                             }
                             if (isBin == true)
                             {
-                                mMl.Add((byte)(keepLen));
+                                mmlBin.Add((byte)(keepLen));
                             }
                             else
                             {
@@ -1127,9 +1127,9 @@ namespace MMLPyuta
                             }
                             if (isBin == true)
                             {
-                                mMl.Add((byte)1);
-                                mMl.Add((byte)colVol);
-                                mMl.Add((byte)(keepLen));
+                                mmlBin.Add((byte)1);
+                                mmlBin.Add((byte)colVol);
+                                mmlBin.Add((byte)(keepLen));
                             }
                             else
                             {
@@ -1151,9 +1151,9 @@ namespace MMLPyuta
                     //終端
                     if (isBin == true)
                     {
-                        mMl.Add((byte)1);
-                        mMl.Add((byte)(ptVl));
-                        mMl.Add((byte)(0x00));
+                        mmlBin.Add((byte)1);
+                        mmlBin.Add((byte)(ptVl));
+                        mmlBin.Add((byte)(0x00));
                     }
                     else
                     {
@@ -1164,9 +1164,9 @@ namespace MMLPyuta
                     //ループアドレスをヘッダ部に書き込む
                     if ((isBin == true) && (radioButtonROMDRV.Checked))
                     {
-                        ushort txtSz = (ushort)((32768 + (It32AdrTmp & 0xffff)));
-                        mMl[i*8+pollAdr] = (byte)(txtSz >> 8);
-                        mMl[i*8+pollAdr+1] = (byte)(txtSz & 0xff);
+                        ushort txtSz = (ushort)((32768 + (loopAdrTmp & 0xffff)));
+                        mmlBin[i*8+headLoopAdr] = (byte)(txtSz >> 8);
+                        mmlBin[i*8+headLoopAdr+1] = (byte)(txtSz & 0xff);
                     }
 
 
@@ -1177,11 +1177,11 @@ namespace MMLPyuta
                 {
                     if (checkBoxmk2.Checked)
                     {
-                        for(int i=0;i<0x1344;i++)  mmlOut.Add(0);
-                        mmlOut.Add(0x00);
-                        mmlOut.Add(0x02);
-                        mmlOut.Add(0x20);
-                        mmlOut.Add(0x34);
+                        for(int i=0;i<0x1344;i++)  titleData.Add(0);
+                        titleData.Add(0x00);
+                        titleData.Add(0x02);
+                        titleData.Add(0x20);
+                        titleData.Add(0x34);
                         if (isBin == false)
                         {
                             out3Str += "\tBES\t>1344" + Environment.NewLine + Environment.NewLine;
@@ -1193,52 +1193,52 @@ namespace MMLPyuta
                     byte[] chrGen = P6Compress(ChrGen);
                     byte[] chrCol = P6Compress(ChrCol);
 
-                    int pattern1Adr = mmlOut.Count();
+                    int pattern1Adr = titleData.Count();
                     if (isBin == true)
                     {
                         if (radioButtonROM8000UseTitle.Checked)
                         {
-                            ushort txtSz = (ushort)((offsetAdr + mMl.Count) + (pattern1Adr & 0xffff));
-                            mMl[hdGPAT_T+0] = (byte)(txtSz >> 8);
-                            mMl[hdGPAT_T+1] = (byte)(txtSz & 0xff);
+                            ushort txtSz = (ushort)((offsetAdr + mmlBin.Count) + (pattern1Adr & 0xffff));
+                            mmlBin[hdGPAT_T+0] = (byte)(txtSz >> 8);
+                            mmlBin[hdGPAT_T+1] = (byte)(txtSz & 0xff);
                         }
                         else
                         {
                             ushort txtSz = (ushort)(offsetAdr+(pattern1Adr & 0xffff));
-                            mMl[hdGPAT_T + 0] = (byte)(txtSz >> 8);
-                            mMl[hdGPAT_T + 1] = (byte)(txtSz & 0xff);
+                            mmlBin[hdGPAT_T + 0] = (byte)(txtSz >> 8);
+                            mmlBin[hdGPAT_T + 1] = (byte)(txtSz & 0xff);
                         }
 
                     }
 
-                    mmlOut.AddRange(chrGen);
-                    int color1Adr = mmlOut.Count();
+                    titleData.AddRange(chrGen);
+                    int color1Adr = titleData.Count();
                     if (isBin == true)
                     {
                         if (radioButtonROM8000UseTitle.Checked)
                         {
-                            ushort txtSz = (ushort)((offsetAdr + mMl.Count) + (color1Adr & 0xffff));
-                            mMl[hdGCOL_T + 0] = (byte)(txtSz >> 8);
-                            mMl[hdGCOL_T + 1] = (byte)(txtSz & 0xff);
+                            ushort txtSz = (ushort)((offsetAdr + mmlBin.Count) + (color1Adr & 0xffff));
+                            mmlBin[hdGCOL_T + 0] = (byte)(txtSz >> 8);
+                            mmlBin[hdGCOL_T + 1] = (byte)(txtSz & 0xff);
                         }
                         else
                         {
                             ushort txtSz = (ushort)(offsetAdr + (color1Adr & 0xffff));
-                            mMl[hdGCOL_T + 0] =(byte)(txtSz >> 8);
-                            mMl[hdGCOL_T + 1] =(byte)(txtSz & 0xff);
+                            mmlBin[hdGCOL_T + 0] =(byte)(txtSz >> 8);
+                            mmlBin[hdGCOL_T + 1] =(byte)(txtSz & 0xff);
                         }
 
                     }
 
-                    mmlOut.AddRange(chrCol);
-                    int end1Adr = mmlOut.Count();
+                    titleData.AddRange(chrCol);
+                    int end1Adr = titleData.Count();
                     if (radioButtonROM4000UseTitle.Checked)
                     {
 
                         //タイトルが１６ＫＢ以上なら切り捨て
-                        byte[] tmp = mmlOut.ToArray();
+                        byte[] tmp = titleData.ToArray();
                         Array.Resize(ref tmp, 0x4000);
-                        if (mmlOut.Count > 0x4000)
+                        if (titleData.Count > 0x4000)
                         {
                             errMsg += Properties.Resources.title_size_over + Environment.NewLine;
                             int cutPos;
@@ -1254,8 +1254,8 @@ namespace MMLPyuta
 
                             end1Adr = cutPos + 3;
                         }
-                        mmlOut.Clear();
-                        mmlOut.AddRange(tmp);
+                        titleData.Clear();
+                        titleData.AddRange(tmp);
 
 
                     }
@@ -1279,7 +1279,7 @@ namespace MMLPyuta
                             {
                                 out3Str += "\tBYTE\t";
                             }
-                            out3Str += string.Format(">{0:X2}", mmlOut[i]);
+                            out3Str += string.Format(">{0:X2}", titleData[i]);
                             dimCnt++;
                             if ((dimCnt < 8)
                                && (i != color1Adr - 1)
@@ -1422,15 +1422,15 @@ namespace MMLPyuta
                 List<byte> mixAll = new List<byte>();
                 if (radioButtonROM4000UseTitle.Checked)
                 {
-                    byte[] tmp = mmlOut.ToArray();
+                    byte[] tmp = titleData.ToArray();
                     Array.Resize(ref tmp, 0x4000);
                     mixAll.AddRange(tmp);
                 }
 
-                mixAll.AddRange(mMl);
+                mixAll.AddRange(mmlBin);
                 if (radioButtonROM8000UseTitle.Checked)
                 {
-                    mixAll.AddRange(mmlOut);
+                    mixAll.AddRange(titleData);
                 }
                 int mixAllCnt = mixAll.Count;
                 //データ表示
@@ -1501,17 +1501,17 @@ namespace MMLPyuta
         private int GetNum(string lineStr, ref int idx, bool minusOk = false)
         {
             if (lineStr.Length <= idx + 1) return -1;
-            int minMKPsitive = 1;
+            int sign = 1;
             if ((minusOk == true)&&(lineStr.Substring(idx+1,1)=="-")){
                 idx++;
-                minMKPsitive = -1;
+                sign = -1;
             }
             Regex r = new Regex("^[0-9]*");
             string data = r.Match(lineStr.Substring(idx + 1)).Value;
             if (data == "") return -1;
             if (data.Length > 5) return -1;
             idx += data.Length;
-            return int.Parse(data) * minMKPsitive;
+            return int.Parse(data) * sign;
         }
         /// <summary>テキストボックスにも出力</summary>
         private void StreamOut2(StreamWriter strmWr, string outText)
