@@ -183,7 +183,7 @@ namespace MMLPyuta
                                     string rateValStr = r.Match(c.ToString()).Value;
                                     if (rateValStr != "")
                                     {
-                                        envList[envGetNum] += rateValStr.ToString();
+                                        envList[envGetNum] += rateValStr;
                                     }
                                     else
                                     {
@@ -569,7 +569,7 @@ namespace MMLPyuta
                                             else
                                             {
                                                 //変化させる時間を求める
-                                                double noteValOrg = (double)mml.gTime;
+                                                double noteValOrg = mml.gTime;
                                                 double noteValCalc = noteValOrg;
                                                 string envStr = envList[envGrp[partNum-1]].Replace("+", "").Replace("-", "");
                                                 double envTime = envMult[partNum - 1] / envStr.Length;
@@ -631,13 +631,12 @@ namespace MMLPyuta
                                                                 double calcTime = envTime;
                                                                 while (calcTime > 127)
                                                                 {
-                                                                    MMLDATA mmlTmp = mmlCo;
-                                                                    mmlData[partNum - 1].Add(mmlTmp);
+                                                                    mmlData[partNum - 1].Add(mmlCo);
                                                                     calcTime -= 127;
                                                                     mmlCo.gTime += 127;
                                                                 }
                                                                 mmlData[partNum - 1].Add(mmlCo);
-                                                                noteValOrg = (double)mml.gTime;
+                                                                noteValOrg = mml.gTime;
                                                             }
                                                             noteVal -= envTime;
                                                             gTime[partNum - 1] += envTime;
@@ -651,8 +650,7 @@ namespace MMLPyuta
                                                         mml.volNum = stVol * envLevel / 15;
                                                         while (noteVal > 127)
                                                         {
-                                                            MMLDATA mmlTmp = mml;
-                                                            mmlData[partNum-1].Add(mmlTmp);
+                                                            mmlData[partNum-1].Add(mml);
                                                             noteVal -= 127;
                                                             gTime[partNum - 1] += 127;
                                                             mml.gTime += 127;
@@ -668,8 +666,7 @@ namespace MMLPyuta
                                         {
                                             while (noteVal > 127)
                                             {
-                                                MMLDATA mmlTmp = mml;
-                                                mmlData[partNum-1].Add(mmlTmp);
+                                                mmlData[partNum-1].Add(mml);
                                                 noteVal -= 127;
                                                 gTime[partNum - 1] += 127;
                                                 mml.gTime += 127;
@@ -886,17 +883,13 @@ namespace MMLPyuta
                 {
                     headAdr = hdMML1_T;
                     headLoopAdr=hdMLP1_T;
-                    byte[] headTmp = new byte[headDataTitle.Length];
-                    Array.Copy(headDataTitle , headTmp , headTmp.Length);
-                    mmlBin.AddRange( headTmp );
+                    mmlBin.AddRange(headDataTitle);
                 }
                 else
                 {
                     headAdr = hdMML1_N;
                     headLoopAdr = hdMLP1_N;
-                    byte[] headTmp = new byte[headDataNoTitle.Length];
-                    Array.Copy(headDataNoTitle, headTmp, headTmp.Length);
-                    mmlBin.AddRange(headTmp);
+                    mmlBin.AddRange(headDataNoTitle);
                 }
 
             }
@@ -1730,8 +1723,8 @@ namespace MMLPyuta
                     int imgCenterY = 0;
                     if (checkBoxTitleCentering.Checked)
                     {
-                        imgCenterX = (int)((bmpData.Width - 256) / 2);
-                        imgCenterY = (int)((bmpData.Height - 192) / 2);
+                        imgCenterX = (bmpData.Width - 256) / 2;
+                        imgCenterY = (bmpData.Height - 192) / 2;
                     }
                     for (int iy = 0; iy < bmp3.Height; iy++){
                         for (int ix = 0; ix < bmp3.Width; ix++)
